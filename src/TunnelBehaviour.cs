@@ -426,7 +426,7 @@ public class TunnelBehaviour : MonoBehaviour {
 			this.SetUIActive (ref uiMenu, i, "ButtonMusic", false);
 			this.SetUIActive (ref uiMenu, i, "ButtonSFX", false);
 			this.SetUIActive (ref uiMenu, i, "ButtonSoundMenu", false);
-			this.SetUIActive (ref uiMenu, i, "ImagesSlidersMenu", false);
+			this.SetUIActive (ref uiMenu, i, "ImageSlidersMenu", false);
 			this.SetUIActive (ref uiMenu, i, "SliderMusicVolume", false);
 			this.SetUIActive (ref uiMenu, i, "SliderSFX", false);
 			this.SetUIActive (ref uiMenu, i, "GameOver", true);

@@ -33,8 +33,6 @@ public class obst_skater : MonoBehaviour
     void Update()
     {
         
-        // This timer is never reset, so once respawnDelay has passed the obstacle snaps back on
-        // every frame without contact.
         respawnTimer += Time.deltaTime;
         
         isPlayerTouching = SegmentSkater.GetComponent<BoxCollider2D>().IsTouching(GameObject.FindWithTag("Player").GetComponentInChildren<CapsuleCollider2D>());
@@ -43,7 +41,7 @@ public class obst_skater : MonoBehaviour
         {
             velocity = new Vector2(-obstacleSpeed, 0);
             rb.MovePosition(rb.position + velocity * Time.deltaTime);
-            
+            respawnTimer = 0f;
         }
         else 
         {
