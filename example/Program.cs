@@ -19,6 +19,7 @@ public static class Program
         }
         Scenes.Register();
         Scenes.All[scene]();
+        Engine.Frame(0f);
         Console.WriteLine("scene " + scene);
         string line;
         while ((line = Console.ReadLine()) != null)
