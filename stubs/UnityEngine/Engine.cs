@@ -61,7 +61,7 @@ namespace UnityEngine
         }
 
         /// <summary>Empties the scene at once, without OnDestroy calls.</summary>
-        public static void Clear()
+        static void Clear()
         {
             objects.ForEach(o => o.destroyed = true);
             objects.Clear();

@@ -184,7 +184,7 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles;
 
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
 
         public void SetParent(Transform value)
         {
