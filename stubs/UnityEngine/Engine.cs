@@ -40,7 +40,7 @@ namespace UnityEngine
                 behaviour.started = true;
                 Call(behaviour, "Start");
             }
-            foreach (MonoBehaviour behaviour in behaviours.Where(b => b.gameObject.activeInHierarchy && b.enabled && !b.isDestroyed))
+            foreach (MonoBehaviour behaviour in behaviours.Where(b => b.gameObject.activeInHierarchy && b.enabled))
             {
                 Call(behaviour, "Update");
             }
