@@ -187,7 +187,7 @@ public static class Scenes
         {
             Collider<BoxCollider2D>(ground, 10, 2).offset = new Vector2(0, -2.5f);
         }
-        Rolling(controller.segments[2], "FootballPrefab", 5f, -1.25f, 0.5f).AddComponent<PrototypeScreenFootball>();
+        Rolling(controller.segments[3], "FootballPrefab", 5f, -1.25f, 0.5f).AddComponent<PrototypeScreenFootball>();
         Rolling(controller.segments[5], "Skater", 4.5f, -1.5f, 0.8f).AddComponent<PrototypeScreenSkater>();
 
         GameObject granny = Make("Granny", null, 0, -0.7f);

@@ -14,6 +14,7 @@ public class PrototypeTests : SceneTest
         float start = Find("Ground0").transform.position.x;
         Wait(1f);
         Assert.Equal(start - 4f, Find("Ground0").transform.position.x, 1);
+        Wait(2.5f);
         Drag(0, 150);
         Assert.False(Get<Animator>("Granny").GetBool("isRunning"));
         Assert.True(Get<Animator>("Granny").GetBool("isJumping"));
@@ -21,8 +22,8 @@ public class PrototypeTests : SceneTest
         Assert.True(Get<Animator>("Granny").GetBool("isRunning"));
         Assert.False(Get<Animator>("Granny").GetBool("isJumping"));
         Assert.False(Get<SpriteRenderer>("FootballPrefab").enabled);
-        Wait(1.2f);
-        Assert.Equal(start - 4f * 3.8f + 80f, Find("Ground0").transform.position.x, 1);
+        Wait(1.3f);
+        Assert.Equal(start - 4f * 6.4f + 80f, Find("Ground0").transform.position.x, 1);
         Assert.True(Get<SpriteRenderer>("FootballPrefab").enabled);
         Assert.True(Get<Rigidbody2D>("FootballPrefab").velocity.x < 0);
     }
