@@ -185,7 +185,7 @@ public class GrannyBehaviour : MonoBehaviour
     private void Update()
     {
         // Input is sampled before the state switches and cleared after them, so a tap is acted on
-        // in the same frame.
+        // in the frame it is released.
         if (this.grannyTouchEnabled)
         {
             this.TouchBegin();
@@ -195,10 +195,16 @@ public class GrannyBehaviour : MonoBehaviour
         {
             // LEFT is not cleared here, so it is kept until a release or a new touch replaces it.
             case GrannySwipeState.LEFT:
-                this.grannyState = GrannyState.RUN;
+                if (this.grannyState != GrannyState.LAND)
+                {
+                    this.grannyState = GrannyState.RUN;
+                }
                 break;
             case GrannySwipeState.RIGHT:
-                this.grannyState = GrannyState.RUN;
+                if (this.grannyState != GrannyState.LAND)
+                {
+                    this.grannyState = GrannyState.RUN;
+                }
                 this.grannySwipeState = GrannySwipeState.NULL;
                 break;
             case GrannySwipeState.UP:
@@ -211,10 +217,19 @@ public class GrannyBehaviour : MonoBehaviour
                 this.grannySwipeState = GrannySwipeState.NULL;
                 break;
             case GrannySwipeState.DOWN:
-                this.grannyState = GrannyState.RUN;
+                if (this.grannyState != GrannyState.LAND)
+                {
+                    this.grannyState = GrannyState.RUN;
+                }
                 this.grannySwipeState = GrannySwipeState.NULL;
                 break;
             case GrannySwipeState.TAP:
+                // A press still held may yet become a swipe; it is a tap once it ends inside the
+                // deadzone.
+                if (!Input.GetMouseButtonUp(0) && !(Input.touchCount > 0 && Input.touches[0].phase == TouchPhase.Ended))
+                {
+                    break;
+                }
                 if (this.grannyState != GrannyState.JUMP &&
                     this.grannyState != GrannyState.LAND)
                 {
@@ -283,12 +298,15 @@ public class GrannyBehaviour : MonoBehaviour
     private void OnCollisionEnter2D(Collision2D other)
     {
         // Only obstacles whose names start with these prefixes are deadly; other collisions are
-        // ignored.
-        if (other.gameObject.name.StartsWith("Bin")
+        // ignored, and so is a second one while she is dying.
+        if (this.grannyState != GrannyState.DYING
+            && (other.gameObject.name.StartsWith("Bin")
             || other.gameObject.name.StartsWith("Basketball")
-            || other.gameObject.name.StartsWith("Skater"))
+            || other.gameObject.name.StartsWith("Skater")))
         {
             this.grannyState = GrannyState.DIE;
+            // A held swipe would otherwise set her running again in the next frame.
+            this.grannySwipeState = GrannySwipeState.NULL;
         }
     }
 

@@ -180,10 +180,10 @@ public class NomadBehaviour : MonoBehaviour
             // LEFT is not cleared to NULL here, so it stays in effect until the touch ends or a
             // new touch begins.
             case NomadSwipeState.LEFT:   
-                nomadState = NomadState.RUN; 
+                if (nomadState != NomadState.LAND) { nomadState = NomadState.RUN; }
                 break;
             case NomadSwipeState.RIGHT:  
-                nomadState = NomadState.RUN;
+                if (nomadState != NomadState.LAND) { nomadState = NomadState.RUN; }
                 nomadSwipeState = NomadSwipeState.NULL; 
                 break;
             case NomadSwipeState.UP:
@@ -194,7 +194,7 @@ public class NomadBehaviour : MonoBehaviour
                 nomadSwipeState = NomadSwipeState.NULL; 
                 break;
             case NomadSwipeState.DOWN:   
-                nomadState = NomadState.RUN;
+                if (nomadState != NomadState.LAND) { nomadState = NomadState.RUN; }
                 nomadSwipeState = NomadSwipeState.NULL; 
                 break;
 			case NomadSwipeState.TAP:
@@ -252,11 +252,13 @@ public class NomadBehaviour : MonoBehaviour
 
     void OnCollisionEnter2D(Collision2D other)
     {
-        // Any collider whose name starts with "TotemBuff" kills the nomad, even one already in
-        // DYING, which replays the death.
-        if(other.gameObject.name.StartsWith("TotemBuff") == true )
+        // Any collider whose name starts with "TotemBuff" kills the nomad, unless it is already
+        // DYING.
+        if(other.gameObject.name.StartsWith("TotemBuff") == true && nomadState != NomadState.DYING)
         {
             nomadState = NomadState.DIE;
+            // A held swipe would otherwise set it running again in the next frame.
+            nomadSwipeState = NomadSwipeState.NULL;
         }
     }
 

@@ -12,6 +12,7 @@ public class PrototypeScreenGranny : MonoBehaviour {
     Vector2 startTouch;
     bool isDragging;
     SwipeState swipe;
+    bool isDead;
     
 	// Use this for initialization
 	void Start () {
@@ -52,13 +53,17 @@ public class PrototypeScreenGranny : MonoBehaviour {
 					transform.GetChild(i).GetComponent<Rigidbody2D>().AddForce(force);
 				}
 			}
+			this.isDead = true;
 			Destroy(this.gameObject,1.0f);
 		}
 	}
 
 	void OnDestroy() {
-		// Destroying this object reloads the scene, so a collision restarts the prototype.
-		UnityEngine.SceneManagement.SceneManager.LoadScene("PrototypeScreenScene");
+		// Only the destroy that a collision asks for reloads the scene, so a collision restarts the
+		// prototype; a scene unload or quit does not.
+		if (this.isDead) {
+			UnityEngine.SceneManagement.SceneManager.LoadScene("PrototypeScreenScene");
+		}
 	}
 
 	void Shoot() {

@@ -21,8 +21,14 @@ public class NomadTests : SceneTest
         Assert.Equal(2, AnimationState("Nomad"));
         Assert.Equal("jump", Get<AudioSource>("Nomad").clip.name);
         Assert.True(Rise() > 8f);
+        Drag(150, 0);
+        Drag(0, 150);
+        Assert.True(Rise() < 8f);
         Wait(1.2f);
         Assert.Equal(1, AnimationState("Nomad"));
+        Input.MouseDown(500, 500);
+        Wait(0.04f);
+        Input.MouseMove(350, 500);
         Wait(3f);
         Assert.Equal(3, AnimationState("Nomad"));
         Assert.Equal("die", Get<AudioSource>("Nomad").clip.name);

@@ -39,6 +39,7 @@ public class TunnelTests : SceneTest
         if (Engine.sceneObjects.Any(o => o.activeInHierarchy && obstacles.Contains(o.name) && o.transform.position.x - x is > 0.8f and < 3f))
         {
             Input.MouseDown(500, 500);
+            Input.MouseUp();
         }
     }
 
@@ -89,6 +90,7 @@ public class TunnelTests : SceneTest
         string[] stages = { "TextStartThree", "TextStartTwo", "TextStartOne", "TextStartGo" };
         Assert.DoesNotContain(stages, Active);
         Input.MouseDown(500, 500);
+        Input.MouseUp();
         Wait(0.2f);
         Assert.True(Active("ImageInstructions"));
         Assert.Equal(0f, Granny.velocity.y);
@@ -207,12 +209,18 @@ public class TunnelTests : SceneTest
     }
 
     [Fact]
-    public void GrannyJumpsOnceByMouseOrTouchAndRunsAgainOnAPlatform()
+    public void GrannyJumpsOnceByTapOrUpwardSwipeRunsAgainOnAPlatformAndDiesHoldingASwipe()
     {
         StartPlay();
+        Drag(-150, 0);
+        Drag(150, 0);
+        Drag(0, -150);
+        Assert.Equal(0f, Granny.velocity.y);
+        Assert.Equal(1, AnimationState("Granny"));
         Input.MouseDown(500, 500);
         Wait(0.02f);
         Input.MouseUp();
+        Wait(0.02f);
         Assert.Equal(2, AnimationState("Granny"));
         Assert.True(Get<AudioSource>("Granny").isPlaying);
         Assert.Equal("jump", Get<AudioSource>("Granny").clip.name);
@@ -221,13 +229,26 @@ public class TunnelTests : SceneTest
         Input.TouchDown(500, 500);
         Wait(0.02f);
         Input.TouchUp();
+        Wait(0.02f);
+        Assert.True(Granny.velocity.y < rise);
+        Drag(150, 0);
+        Drag(0, 150);
         Assert.True(Granny.velocity.y < rise);
         WaitUntil(() => AnimationState("Granny") == 1);
         Assert.Equal(0f, Granny.velocity.y);
         Input.TouchDown(500, 500);
         Wait(0.02f);
         Input.TouchUp();
+        Wait(0.02f);
         Assert.InRange(Granny.velocity.y, 9f, 10f);
+        WaitUntil(() => AnimationState("Granny") == 1);
+        Drag(0, 150);
+        Assert.InRange(Granny.velocity.y, 8f, 10f);
+        WaitUntil(() => AnimationState("Granny") == 1);
+        Input.MouseDown(500, 500);
+        Wait(0.04f);
+        Input.MouseMove(350, 500);
+        WaitUntil(() => Get<GrannyBehaviour>("Granny").IsGrannyDead);
     }
 
     [Fact]
@@ -241,6 +262,7 @@ public class TunnelTests : SceneTest
             float x = Granny.position.x;
             Assert.Contains(Engine.sceneObjects, o => o.name == killer && Mathf.Abs(o.transform.position.x - x) < 1f);
             Input.MouseDown(500, 500);
+            Input.MouseUp();
             Wait(0.02f);
             Assert.Equal(0f, Granny.velocity.y);
             Click("GameOver");
