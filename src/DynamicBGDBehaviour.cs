@@ -24,59 +24,59 @@ public class DynamicBGDBehaviour : MonoBehaviour
 
     private void Update()
     {
-        foreach (GameObject clouds in frontNearClouds)
+        foreach (GameObject cloud in frontNearClouds)
         {
-            Vector3 localPosition = clouds.transform.localPosition;
+            Vector3 localPosition = cloud.transform.localPosition;
             localPosition.x -= frontNearCloudsSpeed * Time.deltaTime;
-            float offset = -20.0f;
+            float wrapEdge = -20.0f;
             // The test reads the position from before this frame's move, so wrapping can lag one
             // frame behind crossing -20.
-            if (clouds.transform.localPosition.x < offset)
+            if (cloud.transform.localPosition.x < wrapEdge)
             {
                 // Jumps forward by the whole layer's width, which assumes every cloud in the array
                 // has the same sprite width and they sit edge to edge; for example 4 clouds of
                 // width 10 jump by 40.
-                localPosition.x += clouds.GetComponent<SpriteRenderer>().bounds.size.x * frontNearClouds.Length;
+                localPosition.x += cloud.GetComponent<SpriteRenderer>().bounds.size.x * frontNearClouds.Length;
             }
-            clouds.transform.localPosition = localPosition;
+            cloud.transform.localPosition = localPosition;
         }
 
-        foreach (GameObject clouds in frontMidClouds)
+        foreach (GameObject cloud in frontMidClouds)
         {
-            Vector3 localPosition = clouds.transform.localPosition;
+            Vector3 localPosition = cloud.transform.localPosition;
             localPosition.x -= frontMidCloudsSpeed * Time.deltaTime;
-            float offset = -20.0f;
-            if (clouds.transform.localPosition.x < offset)
+            float wrapEdge = -20.0f;
+            if (cloud.transform.localPosition.x < wrapEdge)
             {
-                localPosition.x += clouds.GetComponent<SpriteRenderer>().bounds.size.x * frontMidClouds.Length;
+                localPosition.x += cloud.GetComponent<SpriteRenderer>().bounds.size.x * frontMidClouds.Length;
             }
-            clouds.transform.localPosition = localPosition;
+            cloud.transform.localPosition = localPosition;
         }
 
-        foreach (GameObject clouds in frontFarClouds)
+        foreach (GameObject cloud in frontFarClouds)
         {
-            Vector3 localPosition = clouds.transform.localPosition;
+            Vector3 localPosition = cloud.transform.localPosition;
             localPosition.x -= frontFarCloudsSpeed * Time.deltaTime;
-            float offset = -20.0f;
-            if (clouds.transform.localPosition.x < offset)
+            float wrapEdge = -20.0f;
+            if (cloud.transform.localPosition.x < wrapEdge)
             {
-                localPosition.x += clouds.GetComponent<SpriteRenderer>().bounds.size.x * frontFarClouds.Length;
+                localPosition.x += cloud.GetComponent<SpriteRenderer>().bounds.size.x * frontFarClouds.Length;
             }
-            clouds.transform.localPosition = localPosition;
+            cloud.transform.localPosition = localPosition;
         }
 
         // The behind layer drifts the opposite way, rightwards, so it wraps past +20 and jumps
         // back by the layer width.
-        foreach (GameObject clouds in behindClouds)
+        foreach (GameObject cloud in behindClouds)
         {
-            Vector3 localPosition = clouds.transform.localPosition;
+            Vector3 localPosition = cloud.transform.localPosition;
             localPosition.x += behindCloudsSpeed * Time.deltaTime;
-            float offset = 20.0f;
-            if (clouds.transform.localPosition.x > offset)
+            float wrapEdge = 20.0f;
+            if (cloud.transform.localPosition.x > wrapEdge)
             {
-                localPosition.x -= clouds.GetComponent<SpriteRenderer>().bounds.size.x * behindClouds.Length;
+                localPosition.x -= cloud.GetComponent<SpriteRenderer>().bounds.size.x * behindClouds.Length;
             }
-            clouds.transform.localPosition = localPosition;
+            cloud.transform.localPosition = localPosition;
         }
     }
 }

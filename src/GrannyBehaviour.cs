@@ -331,29 +331,29 @@ public class GrannyBehaviour : MonoBehaviour
             this.grannyTouchStart = Input.mousePosition;
         }
 
-        Vector2 swipeDeadzone = Vector2.zero;
+        Vector2 swipeDifference = Vector2.zero;
 
         if (this.grannySwipeState == GrannySwipeState.TAP)
         {
             if (Input.touchCount > 0)
             {
                 // Measured while the press is held; a quick tap that never moves far stays a TAP.
-                swipeDeadzone = Input.touches[0].position - this.grannyTouchStart;
+                swipeDifference = Input.touches[0].position - this.grannyTouchStart;
             }
             else
             {
-                swipeDeadzone = (Vector2)Input.mousePosition - this.grannyTouchStart;
+                swipeDifference = (Vector2)Input.mousePosition - this.grannyTouchStart;
             }
         }
 
         // The deadzone is in screen pixels, so with 100 a drag of (80, 70), about 106 long, counts
         // as a swipe.
-        if (swipeDeadzone.magnitude > this.grannySwipeDeadzone)
+        if (swipeDifference.magnitude > this.grannySwipeDeadzone)
         {
             this.grannySwipeState = GrannySwipeState.NULL;
 
-            float x = swipeDeadzone.x;
-            float y = swipeDeadzone.y;
+            float x = swipeDifference.x;
+            float y = swipeDifference.y;
 
              // horizontal swipe
             if(Mathf.Abs(x) > Mathf.Abs(y))

@@ -15,19 +15,19 @@ public class PrototypeScreenSkater: MonoBehaviour
 
 	void Update()
 	{
-		float screenHalfWidth;
+		float resetThreshold;
 
 		//Check position against the parent board's boundaries
-		BoxCollider2D boardBoundries = transform.parent.GetComponent<BoxCollider2D>();
-		Bounds drawableBounds = boardBoundries.bounds;
+		BoxCollider2D boardCollider = transform.parent.GetComponent<BoxCollider2D>();
+		Bounds drawableBounds = boardCollider.bounds;
 		Vector3 boundsSize = drawableBounds.size;
 
-		screenHalfWidth = boundsSize.x;
+		resetThreshold = boundsSize.x;
 		// The threshold is the negated full board width, so a 9-unit-wide board resets the skater
 		// once local x drops below -9.
-		screenHalfWidth = -screenHalfWidth;
+		resetThreshold = -resetThreshold;
 
-		if(transform.localPosition.x < screenHalfWidth)
+		if(transform.localPosition.x < resetThreshold)
 		{
 			SpriteRenderer myRenderer = GetComponent<SpriteRenderer>();
 

@@ -392,10 +392,10 @@ public class TunnelBehaviour : MonoBehaviour {
 		foreach (GameObject go in this.segments) {
 			Vector3 position = go.transform.localPosition;
 			position.x -= this.segmentSpeed * Time.deltaTime;
-			float tempX = -20.0f;
+			float wrapEdge = -20.0f;
 			// The test uses the position from before this frame's move. A segment past x = -20
 			// jumps forward by width times segment count, landing behind the last one.
-			if(go.transform.localPosition.x < tempX) {
+			if(go.transform.localPosition.x < wrapEdge) {
 				position.x += go.GetComponent<BoxCollider2D>().bounds.size.x * this.segments.Count;
 				Transform collectables = go.transform.Find("Collectables");
 				// Recycled segments get their collectables back, so pickups can be collected again

@@ -5,7 +5,7 @@ public class obst_bin : MonoBehaviour
 
     private Rigidbody2D rb;
     public float obstacleSpeed;
-    Vector2 veloctiy;
+    Vector2 velocity;
     void Awake()
     {
         rb = gameObject.GetComponent<Rigidbody2D>();
@@ -21,8 +21,8 @@ public class obst_bin : MonoBehaviour
     void Update()
     {
         // Moves left at a constant speed with no reset, so the bin keeps going forever.
-        veloctiy = new Vector2(-obstacleSpeed, 0);
-        rb.MovePosition(rb.position + veloctiy * Time.deltaTime);
+        velocity = new Vector2(-obstacleSpeed, 0);
+        rb.MovePosition(rb.position + velocity * Time.deltaTime);
 
     }
 }
