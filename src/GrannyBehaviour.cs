@@ -416,13 +416,12 @@ public class GrannyBehaviour : MonoBehaviour
         float distance = Vector2.Distance(this.grannyCollider.bounds.center, this.grannyOtherColliders[0].bounds.center);
         float extent = this.grannyCollider.bounds.extents.y + this.grannyOtherColliders[0].bounds.extents.y;
         
-        bool isTouching = true;
         bool isPlatform = this.grannyOtherColliders[0].name.StartsWith("Platform");
         // Exact zero vertical speed is needed, so she only counts as landed once physics has fully
         // settled her on the platform.
         bool isResting = this.grannyRigidbody.velocity.y == 0;
         
-        if (isTouching && isPlatform && isResting)
+        if (isPlatform && isResting)
         {
             return true;
         }

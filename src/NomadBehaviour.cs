@@ -245,9 +245,6 @@ public class NomadBehaviour : MonoBehaviour
         }
 
         if (nomadTouchEnabled) { TouchEnd(); }
-
-
-        if (Debug.isDebugBuild == false ) { return; }
     }
 
     void OnCollisionEnter2D(Collision2D other)

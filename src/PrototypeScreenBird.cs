@@ -5,7 +5,6 @@ using UnityEngine;
 /// </summary>
 public class PrototypeScreenBird : MonoBehaviour {
 
-	Vector2 direction;
 	float angle = 0.0f;
 
 	// Use this for initialization

@@ -33,8 +33,7 @@ public class PrototypeScreenController : MonoBehaviour {
 			// Past x = -10 a segment moves 80 units ahead, which assumes the segments together
 			// span 80 units.
 			if(segments[i].transform.position.x < - 10.0f) {
-				Vector3 position = Vector3.zero;
-				position = segments[i].transform.position;
+				Vector3 position = segments[i].transform.position;
 				position.x += 80.0f;
 				segments[i].transform.position = position;
 			} 

@@ -4,10 +4,6 @@ public class PrototypeScreenSkater: MonoBehaviour
 {
 	Rigidbody2D body;
 
-	public PrototypeScreenSkater() {
-		
-	}
-
 	void Start()
 	{
 		body = gameObject.GetComponent<Rigidbody2D>();

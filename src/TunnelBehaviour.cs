@@ -170,9 +170,8 @@ public class TunnelBehaviour : MonoBehaviour {
 		this.segments.Clear();
 
 		int j;
-		GameObject segment = null;
 		for (j = 0; j < 15; j++) {
-			GameObject go = segment;
+			GameObject go;
 			this.LoadSegments(j, out go);
 			go.transform.localPosition = new Vector3(0.0f,-2.0f, 0.0f);
 			this.segments.Add(go);
@@ -356,14 +355,14 @@ public class TunnelBehaviour : MonoBehaviour {
 		bool playerScored = playerScore > 0.0f;
 		// The integer score is compared with the threshold, so the splash fires once for each
 		// whole point.
-		bool playerCanScore = (int)this.playerScore > this.playerScoreThreshold ? true: false;
+		bool playerCanScore = (int)this.playerScore > this.playerScoreThreshold;
 		if(playerScored && playerCanScore)
 		{
 			this.textPlayerScore.GetComponent<TextSplashBehaviour>().ResetTimer();
 			this.playerScoreThreshold += 1.0f;
 		}
 
-		playerCanScore = playerScore > 0.0f && (int)this.playerScore > this.playerScoreSplashThreshold?true: false;
+		playerCanScore = playerScore > 0.0f && (int)this.playerScore > this.playerScoreSplashThreshold;
 		if(playerCanScore)
 		{
 			Color color = this.imagePlayerScoreSplash.color;
@@ -388,7 +387,6 @@ public class TunnelBehaviour : MonoBehaviour {
 			// repeats every frame after the record is passed.
 			PlayerPrefs.SetInt("BestScore", (int)this.playerScore);
 		}
-		int count = 0;
 		foreach (GameObject go in this.segments) {
 			Vector3 position = go.transform.localPosition;
 			position.x -= this.segmentSpeed * Time.deltaTime;
@@ -407,7 +405,6 @@ public class TunnelBehaviour : MonoBehaviour {
 				}
 			}
 			go.transform.localPosition = position;
-			count++;
 		}
 		// Speed rises by 0.2 units per second of play.
 		this.segmentSpeed += Time.deltaTime/5.0f;
