@@ -59,7 +59,7 @@ public class GrannyBehaviour : MonoBehaviour
     Vector2 grannyTouchStart = Vector2.zero;
 
     /// <summary>
-    /// Hash of the animator integer parameter; 0 idle, 1 run, 2 jump, 3 die as set below.
+    /// Hash of the animator integer parameter, which is set to a GrannyState value below.
     /// </summary>
     int grannyAnimationState = -1;
 
@@ -109,7 +109,7 @@ public class GrannyBehaviour : MonoBehaviour
         this.grannyCollider = this.gameObject.GetComponent<CapsuleCollider2D>();
 
         this.grannyAnimationState = Animator.StringToHash ("animationState");
-        this.grannyAnimator.SetInteger(this.grannyAnimationState, 0);
+        this.grannyAnimator.SetInteger(this.grannyAnimationState, (int)GrannyState.IDLE);
         // One-slot buffer, so isLanded only ever examines a single overlapping collider.
         this.grannyOtherColliders = new Collider2D[1];
         this.grannyContactFilter = new ContactFilter2D();
@@ -250,7 +250,7 @@ public class GrannyBehaviour : MonoBehaviour
                 this.grannyAudioSource.clip = this.grannyAudioClips[0];
                 this.grannyAudioSource.Play();
 
-                this.grannyAnimator.SetInteger(this.grannyAnimationState, 2);
+                this.grannyAnimator.SetInteger(this.grannyAnimationState, (int)GrannyState.JUMP);
                 this.grannyRigidbody.AddForce(this.grannyJumpForce, ForceMode2D.Impulse);
                 this.grannyState = GrannyState.LAND;
                 break;
@@ -263,17 +263,17 @@ public class GrannyBehaviour : MonoBehaviour
             case GrannyState.DASH:
                 break;
             case GrannyState.RUN:
-                this.grannyAnimator.SetInteger(this.grannyAnimationState, 1);
+                this.grannyAnimator.SetInteger(this.grannyAnimationState, (int)GrannyState.RUN);
                 break;
             case GrannyState.IDLE:
-                this.grannyAnimator.SetInteger(this.grannyAnimationState, 0);
+                this.grannyAnimator.SetInteger(this.grannyAnimationState, (int)GrannyState.IDLE);
                 break;
             // DIE likewise lasts one frame so the death sound and animation start only once.
             case GrannyState.DIE:
                 this.grannyAudioSource.clip = this.grannyAudioClips[1];
                 this.grannyAudioSource.Play();
 
-                this.grannyAnimator.SetInteger(this.grannyAnimationState, 3);
+                this.grannyAnimator.SetInteger(this.grannyAnimationState, (int)GrannyState.DIE);
                 this.grannyState = GrannyState.DYING;
                 break;
             case GrannyState.DYING:

@@ -241,7 +241,7 @@ public class TunnelBehaviour : MonoBehaviour {
 	{
 		// Speed starts at the inspector value until StartGame resets it.
 		this.segmentSpeed = initialSegmentSpeed;
-		this.granny = base.gameObject.GetComponentInChildren<GrannyBehaviour>();
+		this.granny = this.gameObject.GetComponentInChildren<GrannyBehaviour>();
 		this.textPlayerBestScore.text = "Highscore: " + PlayerPrefs.GetInt("BestScore", 0).ToString();
 
 		int i;
@@ -456,49 +456,49 @@ public class TunnelBehaviour : MonoBehaviour {
 	{
 		switch (index) {
 		case 0://out of the box park
-			this.SetSegment("SegmentPark", base.transform, out segment);
+			this.SetSegment("SegmentPark", this.transform, out segment);
 			break;
 		case 1://out of the box park
-			this.SetSegment("SegmentPark", base.transform, out segment);
+			this.SetSegment("SegmentPark", this.transform, out segment);
 			break;
 		case 2://end of segment park
-			this.SetSegment("SegmentParkBin", base.transform, out segment);
+			this.SetSegment("SegmentParkBin", this.transform, out segment);
 			break;
 		case 3://park town switch
-			this.SetSegment("SegmentParkTown", base.transform, out segment);
+			this.SetSegment("SegmentParkTown", this.transform, out segment);
 			break;
 		case 4://out of the box town
-			this.SetSegment("SegmentTown", base.transform, out segment);
+			this.SetSegment("SegmentTown", this.transform, out segment);
 			break;
 		case 5://town with bins
-			this.SetSegment("SegmentTownBin", base.transform, out segment);
+			this.SetSegment("SegmentTownBin", this.transform, out segment);
 			break;
 		case 6://town with basketball
-			this.SetSegment("SegmentTownBasketball", base.transform, out segment);
+			this.SetSegment("SegmentTownBasketball", this.transform, out segment);
 			break;
 		case 7://city
-			this.SetSegment("SegmentCity", base.transform, out segment);
+			this.SetSegment("SegmentCity", this.transform, out segment);
 			break;
 		case 8://city bin
-			this.SetSegment("SegmentCityBin", base.transform, out segment);
+			this.SetSegment("SegmentCityBin", this.transform, out segment);
 			break;
 		case 9://city skater
-			this.SetSegment("SegmentCitySkater", base.transform, out segment);
+			this.SetSegment("SegmentCitySkater", this.transform, out segment);
 			break;
 		case 10://town w/bin
-			this.SetSegment("SegmentTownBin", base.transform, out segment);
+			this.SetSegment("SegmentTownBin", this.transform, out segment);
 			break;
 		case 11://town w/basketball
-			this.SetSegment("SegmentTownBasketball", base.transform, out segment);
+			this.SetSegment("SegmentTownBasketball", this.transform, out segment);
 			break;
 		case 12://town w/bin
-			this.SetSegment("SegmentTownBin", base.transform, out segment);
+			this.SetSegment("SegmentTownBin", this.transform, out segment);
 			break;
 		case 13://town park switch
-			this.SetSegment("SegmentTownPark", base.transform, out segment);
+			this.SetSegment("SegmentTownPark", this.transform, out segment);
 			break;
 		case 14:
-			this.SetSegment("SegmentParkSkater", base.transform, out segment);
+			this.SetSegment("SegmentParkSkater", this.transform, out segment);
 			break;
 		default:
 			segment = null;
